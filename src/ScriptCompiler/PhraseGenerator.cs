@@ -1,4 +1,3 @@
-using Sequence_Composer.ScriptCompiler.Exceptions;
 
 namespace Sequence_Composer.ScriptCompiler
 {

@@ -48,8 +48,8 @@ namespace Sequence_Composer.ScriptCompiler
 		public Double GetNumber()
 		{
 			// return channel number
-			if (Type >= TokenType.Chn && Type <= TokenType.Chn16)
-				return Type - TokenType.Chn;
+			if (Type >= TokenType.Channel && Type <= TokenType.Channel16)
+				return Type - TokenType.Channel;
 			// return input channel number
 			else if (Type >= TokenType.In && Type <= TokenType.In16)
 				return Type - TokenType.In;
