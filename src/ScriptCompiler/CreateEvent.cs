@@ -65,19 +65,18 @@ namespace Sequence_Composer.ScriptCompiler
 
 		public static byte[] Slope(int channel, int value, int destValue, int delta, int time)
 		{
-			// A flat or zero-length slope is sent as a single set, which also avoids dividing by
-			// zero below.
-			if (value == destValue || delta == 0)
+			// A flat slope or one shorter than 5 is sent as a single set, which also avoids dividing
+			// by zero below.
+			if (value == destValue || delta < 5)
 				return Const(channel, value, time);
 
 			channel--;
 			time /= TIME_OFFSET;
-			// Here delta is a duration; a duration under 5 becomes 0 after this division and the
-			// next line divides by zero in floating point.
+			// Here delta is a duration of at least 5, so it is at least 1 after this division.
 			delta /= TIME_OFFSET;
 
 			// Per-tick step scaled by 65535 and sent as a signed 24-bit value, e.g. 0 to 255 over
-			// 1000 gives 255*65535/200 = 83565.
+			// 1000 gives 255*65535/200 = 83557.
 			delta = (int)((destValue - value) * 65535.0 / delta);
 
 			byte[] bytes = new byte[] {

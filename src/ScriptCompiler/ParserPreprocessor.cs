@@ -111,8 +111,7 @@ namespace Sequence_Composer.ScriptCompiler
 
                             // Keep track of how many tokens were updated
                             numReplaced += 1;
-                            // The position is reported zero-based, as stored in the token.
-                            message += String.Format("\r\n{0}: name {1}, line {2}, column {3}, replaced with:", numReplaced, t.Value, t.LineIndex, t.ColumnIndex);
+                            message += String.Format("\r\n{0}: name {1}, line {2}, column {3}, replaced with:", numReplaced, t.Value, t.LineIndex + 1, t.ColumnIndex + 1);
 
                             for (int k=0;k<pdc[j].Expression.Count;++k)
                             {

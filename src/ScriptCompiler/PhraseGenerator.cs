@@ -58,7 +58,7 @@ namespace Sequence_Composer.ScriptCompiler
                         // hex levels are taken as raw byte values.
                         if (!tokens[firstToken + 2].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         // Adding .5 before the int cast rounds to nearest, so 127.5 gives 128 and
@@ -73,7 +73,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
@@ -81,7 +81,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value2 = tokens[firstToken + 6].GetNumber();
                         if (!tokens[firstToken + 6].IsHexNumber())
                         {
-                            value2 *= 2.55;
+                            value2 = value2 * 255 / 100;
                         }
 
                         value2 += .5;
@@ -100,7 +100,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
@@ -108,7 +108,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value2 = tokens[firstToken + 6].GetNumber();
                         if (!tokens[firstToken + 6].IsHexNumber())
                         {
-                            value2 *= 2.55;
+                            value2 = value2 * 255 / 100;
                         }
 
                         value2 += .5;
@@ -128,7 +128,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
@@ -147,7 +147,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
@@ -174,7 +174,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
@@ -201,7 +201,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 8].GetNumber();
                         if (!tokens[firstToken + 8].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
@@ -215,7 +215,7 @@ namespace Sequence_Composer.ScriptCompiler
                         double value = tokens[firstToken + 8].GetNumber();
                         if (!tokens[firstToken + 8].IsHexNumber())
                         {
-                            value *= 2.55;
+                            value = value * 255 / 100;
                         }
 
                         value += .5;
