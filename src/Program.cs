@@ -20,32 +20,34 @@ namespace Sequence_Composer
 
             Errors errors;
             string text = LexerPreprocessor.Process(File.ReadAllText(args[0]), out errors);
-            Console.WriteLine(errors.ErrorMessage);
-            if (errors.Failed)
+            if (Report(errors))
                 return 1;
 
             Token[] tokens = Lexer.Process(text, out errors);
-            Console.WriteLine(errors.ErrorMessage);
-            if (errors.Failed)
+            if (Report(errors))
                 return 1;
 
             tokens = ParserPreprocessor.Process(tokens, out errors);
-            Console.WriteLine(errors.ErrorMessage);
-            if (errors.Failed)
+            if (Report(errors))
                 return 1;
 
             Phrase[] phrases = Parser.Process(tokens, out errors);
-            Console.WriteLine(errors.ErrorMessage);
-            if (errors.Failed)
+            if (Report(errors))
                 return 1;
 
             byte[] bytes = PhraseCompiler.Process(phrases, out errors);
-            Console.WriteLine(errors.ErrorMessage);
-            if (errors.Failed)
+            if (Report(errors))
                 return 1;
 
             File.WriteAllBytes(args[1], bytes);
             return 0;
+        }
+
+        // Prints a stage's message and tells whether the stage failed.
+        static bool Report(Errors errors)
+        {
+            Console.WriteLine(errors.ErrorMessage);
+            return errors.Failed;
         }
     }
 }
