@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Sequence_Composer.ScriptCompiler;
 using Xunit;
@@ -45,6 +46,22 @@ namespace Sequence_Composer.Tests
             Assert.Equal(percent, token.IsDeclaredPercentNumber());
             Assert.Equal(milliseconds, token.IsDeclaredMilliseconds());
             Assert.Equal(seconds, token.IsSeconds());
+        }
+
+        [Fact]
+        public void ReadsTheDecimalPointInAnyCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Errors errors;
+                Assert.Equal(1.5, Lexer.Process("1.5s", out errors)[0].GetNumber());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

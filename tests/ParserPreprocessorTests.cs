@@ -10,6 +10,7 @@ namespace Sequence_Composer.Tests
         [InlineData("define lvl 50%\nchn1 = lvl", "\n chn1 = 50%")]
         [InlineData("define a 50%\ndefine b a\nchn1 = b", "\n \n chn1 = 50%")]
         [InlineData("chn1 = x\ndefine x 5", "chn1 = 5 \n")]
+        [InlineData("define a b + 1\ndefine b a\nchn1 = a", "\n \n chn1 = a + 1")]
         public void RemovesDefinesAndReplacesTheirNames(string script, string expected)
         {
             Errors errors;

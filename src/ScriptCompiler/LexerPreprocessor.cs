@@ -17,7 +17,7 @@ namespace Sequence_Composer.ScriptCompiler
 			dst = Regex.Replace(src, @"(?m)//.*$", "");
 
 			// convert all letters to lower case
-			dst = dst.ToLower();
+			dst = dst.ToLowerInvariant();
 
 			errors.ErrorMessage = "Lexer preprocessor succeeded! Comments stripped, letters converted to lower case.";
 			errors.Failed = false;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Sequence_Composer.ScriptCompiler
 {
@@ -88,8 +89,10 @@ namespace Sequence_Composer.ScriptCompiler
             }
 
             //
-            // Replace Name tokens with their expressed tokens
+            // Replace Name tokens with their expressed tokens. Each token keeps the defines it
+            // came from, so a define is not expanded again inside its own expression.
             //
+            List<List<ParserDefineCollection>> expandedFrom = tokens.Select(t => new List<ParserDefineCollection>()).ToList();
             for (int i=0;i<tokens.Count;++i)
             {
                 if (tokens[i].Type == TokenType.Name)
@@ -101,12 +104,19 @@ namespace Sequence_Composer.ScriptCompiler
                     {
                         if (tokens[i].Value.CompareTo(pdc[j].Name.Value) == 0)
                         {
+                            // A name met inside its own expansion stays as it is.
+                            if (expandedFrom[i].Contains(pdc[j]))
+                                break;
+
                             Token t = tokens[i];
                             tokens.RemoveAt(i);
                             // Stepping i back one rescans the inserted tokens, so Name tokens
-                            // inside an expression get expanded too. A define whose expression
-                            // contains its own name keeps expanding without end.
+                            // inside an expression get expanded too, but not by a define they
+                            // came from.
                             tokens.InsertRange(i, pdc[j].Expression);
+                            List<ParserDefineCollection> from = new List<ParserDefineCollection>(expandedFrom[i]) { pdc[j] };
+                            expandedFrom.RemoveAt(i);
+                            expandedFrom.InsertRange(i, pdc[j].Expression.Select(e => from));
                             i--;
 
                             // Keep track of how many tokens were updated

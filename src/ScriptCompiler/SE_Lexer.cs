@@ -65,9 +65,9 @@ namespace Sequence_Composer.ScriptCompiler
 						var match = Regex.Match(Value, @"(?<=0x)[\da-f]+(?=[\D-[a-f]]*)");	// positive lookbehind for the value '0x', positive lookahead for trailing non-hex characters
 						if (match.Success)
 						{
-							int int_num = 0;
-							// Hex values over 0x7fffffff fail to parse and leave the result at 0.
-							if (Int32.TryParse(match.Value, System.Globalization.NumberStyles.HexNumber, null, out int_num))
+							uint int_num = 0;
+							// Hex values over 0xffffffff fail to parse and leave the result at 0.
+							if (UInt32.TryParse(match.Value, System.Globalization.NumberStyles.HexNumber, null, out int_num))
 								num = int_num;
 						}
 					}
@@ -77,7 +77,7 @@ namespace Sequence_Composer.ScriptCompiler
 						// gives 50; a run with two dots fails to parse and gives 0.
 						var match = Regex.Match(Value, @"[\d\.]+(?=\D*)");	// one or more digits with dot, positive lookahead for non-digit chars
 						if (match.Success)
-							Double.TryParse(match.Value, out num);
+							Double.TryParse(match.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out num);
 					}
 					return num;
 				}
