@@ -13,7 +13,7 @@ namespace Sequence_Composer.ScriptCompiler
         /// </summary>
         public static Phrase Generate(PhraseType type, Token[] tokens, int firstToken, int tokenCount)
         {
-            Phrase phr = null; ;
+            Phrase phr = null;
             switch (type)
             {
                 case PhraseType.Label:
@@ -70,95 +70,95 @@ namespace Sequence_Composer.ScriptCompiler
                 // a double in milliseconds.
                 case PhraseType.LineRender:
                     {
-                        double value = tokens[firstToken + 4].GetNumber();
+                        double startValue = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value = value * 255 / 100;
+                            startValue = startValue * 255 / 100;
                         }
 
-                        value += .5;
+                        startValue += .5;
 
-                        double value2 = tokens[firstToken + 6].GetNumber();
+                        double endValue = tokens[firstToken + 6].GetNumber();
                         if (!tokens[firstToken + 6].IsHexNumber())
                         {
-                            value2 = value2 * 255 / 100;
+                            endValue = endValue * 255 / 100;
                         }
 
-                        value2 += .5;
+                        endValue += .5;
 
-                        double value3 = tokens[firstToken + 8].GetNumber();
+                        double duration = tokens[firstToken + 8].GetNumber();
                         if (tokens[firstToken + 8].IsSeconds())
                         {
-                            value3 *= 1000.0;
+                            duration *= 1000.0;
                         }
 
-                        phr = new LineRenderPhrase((int)tokens[firstToken + 0].GetNumber(), (int)value, (int)value2, value3);
+                        phr = new LineRenderPhrase((int)tokens[firstToken + 0].GetNumber(), (int)startValue, (int)endValue, duration);
                     }; break;
                 // Same token layout and conversions as LineRender.
                 case PhraseType.LineAndWait:
                     {
-                        double value = tokens[firstToken + 4].GetNumber();
+                        double startValue = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value = value * 255 / 100;
+                            startValue = startValue * 255 / 100;
                         }
 
-                        value += .5;
+                        startValue += .5;
 
-                        double value2 = tokens[firstToken + 6].GetNumber();
+                        double endValue = tokens[firstToken + 6].GetNumber();
                         if (!tokens[firstToken + 6].IsHexNumber())
                         {
-                            value2 = value2 * 255 / 100;
+                            endValue = endValue * 255 / 100;
                         }
 
-                        value2 += .5;
+                        endValue += .5;
 
-                        double value3 = tokens[firstToken + 8].GetNumber();
+                        double duration = tokens[firstToken + 8].GetNumber();
                         if (tokens[firstToken + 8].IsSeconds())
                         {
-                            value3 *= 1000.0;
+                            duration *= 1000.0;
                         }
 
-                        phr = new LineAndWaitPhrase((int)tokens[firstToken + 0].GetNumber(), (int)value, (int)value2, value3);
+                        phr = new LineAndWaitPhrase((int)tokens[firstToken + 0].GetNumber(), (int)startValue, (int)endValue, duration);
                     }; break;
 
                 // Target level is token 4 and duration token 6.
                 case PhraseType.EaseRender:
                     {
-                        double value = tokens[firstToken + 4].GetNumber();
+                        double endValue = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value = value * 255 / 100;
+                            endValue = endValue * 255 / 100;
                         }
 
-                        value += .5;
+                        endValue += .5;
 
-                        double value2 = tokens[firstToken + 6].GetNumber();
+                        double duration = tokens[firstToken + 6].GetNumber();
                         if (tokens[firstToken + 6].IsSeconds())
                         {
-                            value2 *= 1000.0;
+                            duration *= 1000.0;
                         }
 
-                        phr = new EaseRenderPhrase((int)tokens[firstToken + 0].GetNumber(), (int)value, value2);
+                        phr = new EaseRenderPhrase((int)tokens[firstToken + 0].GetNumber(), (int)endValue, duration);
                     }; break;
                 // Same token layout and conversions as EaseRender.
                 case PhraseType.EaseAndWait:
                     {
-                        double value = tokens[firstToken + 4].GetNumber();
+                        double endValue = tokens[firstToken + 4].GetNumber();
                         if (!tokens[firstToken + 4].IsHexNumber())
                         {
-                            value = value * 255 / 100;
+                            endValue = endValue * 255 / 100;
                         }
 
-                        value += .5;
+                        endValue += .5;
 
-                        double value2 = tokens[firstToken + 6].GetNumber();
+                        double duration = tokens[firstToken + 6].GetNumber();
                         if (tokens[firstToken + 6].IsSeconds())
                         {
-                            value2 *= 1000.0;
+                            duration *= 1000.0;
                         }
 
-                        phr = new EaseAndWaitPhrase((int)tokens[firstToken + 0].GetNumber(), (int)value, value2);
+                        phr = new EaseAndWaitPhrase((int)tokens[firstToken + 0].GetNumber(), (int)endValue, duration);
                     }; break;
 
 
