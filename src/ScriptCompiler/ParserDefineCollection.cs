@@ -25,7 +25,7 @@ namespace Sequence_Composer.ScriptCompiler
             // These defaults are what callers see when the range is empty.
             Name = new Token();
 
-            // Validate first and last token lostions
+            // Validate first and last token positions
             if (indexFirst > indexLast)
             {
                 return;
@@ -40,11 +40,7 @@ namespace Sequence_Composer.ScriptCompiler
             // Copy the valid range of tokens between the start and end token index
             for (int i = indexFirst; i < indexLast + 1; ++i)
             {
-                // The new Token is overwritten at once, so the expression holds the same tokens as
-                // the stream.
-                Token tok = new Token();
-                tok = tokens[i];
-                Expression.Add(tok);
+                Expression.Add(tokens[i]);
             }
         }
     }
