@@ -217,7 +217,7 @@ namespace Sequence_Composer.ScriptCompiler
 			mask = mask | (mask >> 0x01) | (mask >> 0x02) | (mask >> 0x03) | (mask >> 0x04) | (mask >> 0x05) | (mask >> 0x06) | (mask >> 0x07);
 
 			// The sixth byte holds how far the mask exceeds the span, e.g. 31 - 30 = 1.
-			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(mask), CMD_JUMPRND, (byte)(firstIndex), (byte)(mask - (secondIndex - firstIndex)), 0, (byte)CMD_NULL};
+			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(mask), CMD_JUMPRND, (byte)(firstIndex), (byte)(mask - (secondIndex - firstIndex)), 0, CMD_NULL};
 			return bytes;
 		}
 
@@ -225,7 +225,7 @@ namespace Sequence_Composer.ScriptCompiler
 		{
 			time /= TIME_OFFSET;
 
-			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(index), CMD_JUMPLKLY, (byte)probability, 0, 0, (byte)CMD_NULL };
+			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(index), CMD_JUMPLKLY, (byte)probability, 0, 0, CMD_NULL };
 			return bytes;
 		}
 
@@ -247,7 +247,7 @@ namespace Sequence_Composer.ScriptCompiler
 			time /= TIME_OFFSET;
 
 			// The compare value is one byte, so values over 255 wrap.
-			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(index), (byte)(CMD_JUMPIFIN_CMP | (channel & 0x0f)), (byte)cmpValue, 0, 0, (byte)CMD_NULL};
+			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(index), (byte)(CMD_JUMPIFIN_CMP | (channel & 0x0f)), (byte)cmpValue, 0, 0, CMD_NULL};
 			return bytes;
 		}
 
@@ -257,7 +257,7 @@ namespace Sequence_Composer.ScriptCompiler
 
 			time /= TIME_OFFSET;
 
-			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(index), (byte)(CMD_JUMPIFIN_CMPLT | (channel & 0x0f)), (byte)cmpValue, 0, 0, (byte)CMD_NULL};
+			byte[] bytes = new byte[] { (byte)time, (byte)(time >> 8), (byte)(index), (byte)(CMD_JUMPIFIN_CMPLT | (channel & 0x0f)), (byte)cmpValue, 0, 0, CMD_NULL};
 			return bytes;
 		}
 	}
