@@ -65,10 +65,10 @@ namespace Sequence_Composer.ScriptCompiler
 						var match = Regex.Match(Value, @"(?<=0x)[\da-f]+(?=[\D-[a-f]]*)");	// positive lookbehind for the value '0x', positive lookahead for trailing non-hex characters
 						if (match.Success)
 						{
-							uint int_num = 0;
+							uint hex_num = 0;
 							// Hex values over 0xffffffff fail to parse and leave the result at 0.
-							if (UInt32.TryParse(match.Value, System.Globalization.NumberStyles.HexNumber, null, out int_num))
-								num = int_num;
+							if (UInt32.TryParse(match.Value, System.Globalization.NumberStyles.HexNumber, null, out hex_num))
+								num = hex_num;
 						}
 					}
 					else
